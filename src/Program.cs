@@ -1,0 +1,33 @@
+using PELTANIX.VUE.DeploymentManager.Service.Contracts;
+using System;
+using System.IO;
+using System.ServiceModel;
+
+namespace PELTANIX.VUE.DeploymentManager.Service
+{
+    public static class Program
+    {
+        public static void Open(string baseAddress)
+        {
+            if (!File.Exists(DeploymentManagerService.Database))
+                DeploymentManagerService.Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")));
+            Open(typeof(DeploymentManagerService), typeof(IDeploymentManagerService), new BasicHttpBinding(), baseAddress);
+            Open(typeof(FileTransferService), typeof(IFileTransferService),
+                new BasicHttpBinding { TransferMode = TransferMode.Streamed, MaxReceivedMessageSize = long.MaxValue }, baseAddress);
+        }
+
+        static void Open(Type service, Type contract, BasicHttpBinding binding, string baseAddress)
+        {
+            var host = new ServiceHost(service, new Uri(baseAddress + service.Name));
+            host.AddServiceEndpoint(contract, binding, "");
+            host.Open();
+            Console.WriteLine(host.BaseAddresses[0]);
+        }
+
+        static void Main(string[] args)
+        {
+            Open(args.Length > 0 ? args[0] : "http://localhost:8731/");
+            Console.ReadLine();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+CREATE TABLE Project (ProjectID INTEGER PRIMARY KEY, ProjectName);
+CREATE TABLE Environment (EnvironmentID INTEGER PRIMARY KEY, EnvironmentName);
+CREATE TABLE Server (ServerID INTEGER PRIMARY KEY, ServerName, EndpointAddress);
+CREATE TABLE Release (ReleaseID INTEGER PRIMARY KEY, ProjectID, VersionNumber);
+CREATE TABLE ServerSetting (ServerSettingID INTEGER PRIMARY KEY, ServerID, EnvironmentID, AppPoolName);
+CREATE TABLE EmailDetails (EmailID INTEGER PRIMARY KEY, SmtpServer, FromAddress, ToAddress);
+CREATE TABLE ServerType (Category, ServerTypeName);
+CREATE TABLE MailLog (MailMessage, Body);
+CREATE TABLE ReleaseAppliedLog (ReleaseID, EnvironmentID, ServerID, Status);
+CREATE TABLE SupportRule (ProjectID, RuleName);
+CREATE TABLE SystemSetting (ProjectID, SettingName, SettingValue, UNIQUE (ProjectID, SettingName));
+CREATE TABLE Precheck (ProjectID, PrecheckName);
+CREATE TABLE RefreshLibrary (ProjectID, EnvironmentID, LibraryName);
+CREATE TABLE EntityClass (ClassXml);
+CREATE TABLE EntityAssembly (AssemblyID INTEGER PRIMARY KEY, AssemblyBytes, CsCode);
+CREATE TABLE BaselineChange (IMPLName, ObjectName);
+CREATE TABLE BaselineScriptLog (BaselineVersionName, ScriptName, Status);
