@@ -23,23 +23,16 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         static DataTable Query(string table, string sql, params object[] values)
         {
+            var result = new DataTable(table);
             using (var reader = Command(sql, values).ExecuteReader(CommandBehavior.CloseConnection))
-            {
-                var result = new DataTable(table);
                 result.Load(reader);
-                return result;
-            }
+            return result;
         }
 
         static DataTable Select(string table, string where, params object[] values) =>
             Query(table, "SELECT * FROM " + table + " WHERE " + where, values);
 
-        public static object Execute(string sql, params object[] values)
-        {
-            using (var command = Command(sql, values))
-            using (command.Connection)
-                return command.ExecuteScalar();
-        }
+        public static object Execute(string sql, params object[] values) => Query("Result", sql, values).Select().Select(r => r[0]).FirstOrDefault();
 
         static int Insert(string table, params object[] values) => Convert.ToInt32(Execute("INSERT OR REPLACE INTO " + table +
             " VALUES (" + string.Join(",", values.Select(v => "?")) + ");SELECT last_insert_rowid()", values));
@@ -54,7 +47,9 @@ namespace PELTANIX.VUE.DeploymentManager.Service
         static DataSet All(params string[] tables) => Tables(tables.Select(t => Select(t, "1")).ToArray());
 
         static string[] TableNames() =>
-            Query("Table", "SELECT name FROM sqlite_master WHERE type='table'").Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray();
+            Query("Table", "SELECT name FROM sqlite_master WHERE type='table'").Select().Select(r => (string)r[0]).ToArray();
+
+        static DataTable OfProject(string table, WindowsProjectInfo project) => Select(table, "ProjectID=?", project.ProjectID);
 
         static string Table<T>() => typeof(T).Name.Replace("Info", "");
 
@@ -71,8 +66,7 @@ namespace PELTANIX.VUE.DeploymentManager.Service
         {
             var fields = typeof(T).GetFields();
             var values = fields.Select(f => f.GetValue(entity)).ToArray();
-            if ((int)values[0] == 0)
-                values[0] = null;
+            values[0] = (int)values[0] == 0 ? null : values[0];
             fields[0].SetValue(entity, Insert(Table<T>(), values));
             return entity;
         }
@@ -90,7 +84,7 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         public ProjectInfo DeleteProjectDetails(ProjectInfo projectDetails) => Delete(projectDetails);
 
-        public DataTable GetProjectNames() => Query("Project", "SELECT * FROM Project ORDER BY ProjectName");
+        public DataTable GetProjectNames() => Select("Project", "1 ORDER BY ProjectName");
 
         public DataTable GetProjectList() => Select("Project", "1");
 
@@ -102,7 +96,7 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         public DataTable GetEnvironmentsList() => Select("Environment", "1");
 
-        public DataTable GetEnvironmentNames() => Query("Environment", "SELECT * FROM Environment ORDER BY EnvironmentName");
+        public DataTable GetEnvironmentNames() => Select("Environment", "1 ORDER BY EnvironmentName");
 
         public DataTable GetServerType(string Category) => Select("ServerType", "Category=?", Category);
 
@@ -127,8 +121,8 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         public ReleaseInfo DeleteReleaseDetails(ReleaseInfo releaseInfo) => Delete(releaseInfo);
 
-        public string GetPreviousVersionNumber(ReleaseInfo objReleaseInfo) => Execute("SELECT VersionNumber FROM Release" +
-            " WHERE ProjectID=? AND ReleaseID<? ORDER BY ReleaseID DESC LIMIT 1", objReleaseInfo.ProjectID, objReleaseInfo.ReleaseID) as string;
+        public string GetPreviousVersionNumber(ReleaseInfo objReleaseInfo) => Execute(
+            "SELECT VersionNumber FROM Release WHERE ProjectID=? AND ReleaseID<? ORDER BY ReleaseID DESC LIMIT 1", objReleaseInfo.ProjectID, objReleaseInfo.ReleaseID) as string;
 
         public DataTable GetServDeploymentSettingsList(int ServerID, int EnvironmentID) =>
             Select("ServerSetting", "ServerID=? AND EnvironmentID=?", ServerID, EnvironmentID);
@@ -155,13 +149,11 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         public DataTable GetReleaseAppliedStatus(ReleaseInfo objReleaseInfo) => Select("ReleaseAppliedLog", "ReleaseID=?", objReleaseInfo.ReleaseID);
 
-        public DataTable GetWindowsProjectDetails(WindowsProjectInfo windowsProjectInfo) => Select("Project", "ProjectID=?", windowsProjectInfo.ProjectID);
+        public DataTable GetWindowsProjectDetails(WindowsProjectInfo windowsProjectInfo) => OfProject("Project", windowsProjectInfo);
 
-        public DataSet GetWindowsProjectReleaseDetails(WindowsProjectInfo windowsProjectInfo) =>
-            Tables(Select("Release", "ProjectID=?", windowsProjectInfo.ProjectID));
+        public DataSet GetWindowsProjectReleaseDetails(WindowsProjectInfo windowsProjectInfo) => Tables(OfProject("Release", windowsProjectInfo));
 
-        public DataTable GetWindowsProjectReleaseToDeployDetails(WindowsProjectInfo windowsProjectInfo) =>
-            Select("Release", "ReleaseID=?", windowsProjectInfo.ReleaseID);
+        public DataTable GetWindowsProjectReleaseToDeployDetails(WindowsProjectInfo windowsProjectInfo) => Select("Release", "ReleaseID=?", windowsProjectInfo.ReleaseID);
 
         public DataTable GetWindowsProjectReleaseAndDeploySettings(WindowsProjectInfo windowsProjectInfo) => Query("Release",
             "SELECT * FROM Release, ServerSetting WHERE ReleaseID=? AND ServerID=? AND EnvironmentID=?",
@@ -174,14 +166,12 @@ namespace PELTANIX.VUE.DeploymentManager.Service
             return windowsProjectInfo;
         }
 
-        public DataSet GetWindowsSupportRules(WindowsProjectInfo windowsProjectInfo) =>
-            Tables(Select("SupportRule", "ProjectID=?", windowsProjectInfo.ProjectID));
+        public DataSet GetWindowsSupportRules(WindowsProjectInfo windowsProjectInfo) => Tables(OfProject("SupportRule", windowsProjectInfo));
 
-        public DataSet GetWindowsDeploymentSystemSettings(WindowsProjectInfo windowsProjectInfo) =>
-            Tables(Select("SystemSetting", "ProjectID=?", windowsProjectInfo.ProjectID));
+        public DataSet GetWindowsDeploymentSystemSettings(WindowsProjectInfo windowsProjectInfo) => Tables(OfProject("SystemSetting", windowsProjectInfo));
 
         public DataTable GetWindowsSupportRulesSystemSettings(WindowsProjectInfo windowsProjectInfo) => Select("SystemSetting",
-            "ProjectID=? AND SettingName IN (SELECT RuleName FROM SupportRule WHERE ProjectID=?)", windowsProjectInfo.ProjectID, windowsProjectInfo.ProjectID);
+            "ProjectID=? AND SettingName IN (SELECT RuleName FROM SupportRule WHERE ProjectID=SystemSetting.ProjectID)", windowsProjectInfo.ProjectID);
 
         public WindowsProjectInfo DbSystemTableInsertUpdate(WindowsProjectInfo objWindowsProj)
         {
@@ -189,9 +179,9 @@ namespace PELTANIX.VUE.DeploymentManager.Service
             return objWindowsProj;
         }
 
-        public DataTable GetWindowsPrechecks(WindowsProjectInfo windowsProjectInfo) => Select("Precheck", "ProjectID=?", windowsProjectInfo.ProjectID);
+        public DataTable GetWindowsPrechecks(WindowsProjectInfo windowsProjectInfo) => OfProject("Precheck", windowsProjectInfo);
 
-        public DataTable GetWindowsRefreshLibraries(WindowsProjectInfo objWindowsProj) => Select("RefreshLibrary", "ProjectID=?", objWindowsProj.ProjectID);
+        public DataTable GetWindowsRefreshLibraries(WindowsProjectInfo objWindowsProj) => OfProject("RefreshLibrary", objWindowsProj);
 
         public DataTable GetRefreshLibEnvDetails(WindowsProjectInfo objWindowsProj) =>
             Select("RefreshLibrary", "ProjectID=? AND EnvironmentID=?", objWindowsProj.ProjectID, objWindowsProj.EnvironmentID);
@@ -203,8 +193,7 @@ namespace PELTANIX.VUE.DeploymentManager.Service
 
         public DataSet GetEntityData() => All("EntityClass", "EntityAssembly");
 
-        public XElement GetSystemDataSource() =>
-            new XElement("SystemDataSource", TableNames().Select(t => new XElement("Table", new XAttribute("Name", t))));
+        public XElement GetSystemDataSource() => new XElement("SystemDataSource", TableNames().Select(t => new XElement("Table", new XAttribute("Name", t))));
 
         public DataSet GetSystemData(XElement xeSystemSource) =>
             All(xeSystemSource.Elements("Table").Select(t => (string)t.Attribute("Name")).Intersect(TableNames()).ToArray());

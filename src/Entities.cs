@@ -12,11 +12,5 @@ namespace PELTANIX.VUE.DeploymentManager.Entities
 
     public class EmailDetailsInfo { public int EmailID; public string SmtpServer, FromAddress, ToAddress; }
 
-    public class WindowsProjectInfo
-    {
-        public int ProjectID, ReleaseID, EnvironmentID, ServerID;
-        public string Status;
-        public int LogID;
-        public string SettingName, SettingValue;
-    }
+    public class WindowsProjectInfo { public int ProjectID, ReleaseID, EnvironmentID, ServerID, LogID; public string Status, SettingName, SettingValue; }
 }

@@ -8,34 +8,34 @@ namespace PELTANIX.VUE.DeploymentManager.Service
     {
         public static string Folder = "Files";
 
-        static T Answer<T>(T answer, Func<string> action)
+        static T Answer<T>(T answer, string fileName, Func<string, bool> action)
         {
-            try { typeof(T).GetField("FileName").SetValue(answer, action()); }
+            try { typeof(T).GetField("FileName").SetValue(answer, action(Path.Combine(Folder, fileName)) ? fileName : null); }
             catch (Exception e) { typeof(T).GetField("ExceptionMessage").SetValue(answer, e.Message); }
             return answer;
         }
 
-        public UploadResponse UploadFile(RemoteFileInfo uploadRequest) => Answer(new UploadResponse(), () =>
+        public UploadResponse UploadFile(RemoteFileInfo uploadRequest) => Answer(new UploadResponse(), uploadRequest.FileName, path =>
         {
-            using (var file = File.Create(Path.Combine(Directory.CreateDirectory(Folder).FullName, uploadRequest.FileName)))
+            Directory.CreateDirectory(Folder);
+            using (var file = File.Create(path))
                 uploadRequest.FileByteStream.CopyTo(file);
-            return uploadRequest.FileName;
+            return true;
         });
 
         public RemoteFileInfo DownloadFile(DownloadRequest downloadRequest)
         {
             var download = new RemoteFileInfo { FileByteStream = new MemoryStream() };
-            return Answer(download, () =>
-            {
-                download.FileByteStream = File.OpenRead(Path.Combine(Folder, downloadRequest.FileName));
-                return downloadRequest.FileName;
-            });
+            return Answer(download, downloadRequest.FileName, path => (download.FileByteStream = File.OpenRead(path)) != null);
         }
 
         public DownloadResponse IsDownloadFileExists(DownloadRequest downloadRequest) =>
-            Answer(new DownloadResponse(), () => File.Exists(Path.Combine(Folder, downloadRequest.FileName)) ? downloadRequest.FileName : null);
+            Answer(new DownloadResponse(), downloadRequest.FileName, File.Exists);
 
-        public DeleteResponse DeleteFile(DeleteRequest deleteRequest) =>
-            Answer(new DeleteResponse(), () => { File.Delete(Path.Combine(Folder, deleteRequest.FileName)); return deleteRequest.FileName; });
+        public DeleteResponse DeleteFile(DeleteRequest deleteRequest) => Answer(new DeleteResponse(), deleteRequest.FileName, path =>
+        {
+            File.Delete(path);
+            return true;
+        });
     }
 }

@@ -1,4 +1,3 @@
-using PELTANIX.VUE.DeploymentManager.Service.Contracts;
 using System;
 using System.IO;
 using System.ServiceModel;
@@ -11,15 +10,14 @@ namespace PELTANIX.VUE.DeploymentManager.Service
         {
             if (!File.Exists(DeploymentManagerService.Database))
                 DeploymentManagerService.Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")));
-            Open(typeof(DeploymentManagerService), typeof(IDeploymentManagerService), new BasicHttpBinding(), baseAddress);
-            Open(typeof(FileTransferService), typeof(IFileTransferService),
-                new BasicHttpBinding { TransferMode = TransferMode.Streamed, MaxReceivedMessageSize = long.MaxValue }, baseAddress);
+            Open(typeof(DeploymentManagerService), new BasicHttpBinding(), baseAddress);
+            Open(typeof(FileTransferService), new BasicHttpBinding { TransferMode = TransferMode.Streamed, MaxReceivedMessageSize = long.MaxValue }, baseAddress);
         }
 
-        static void Open(Type service, Type contract, BasicHttpBinding binding, string baseAddress)
+        static void Open(Type service, BasicHttpBinding binding, string baseAddress)
         {
             var host = new ServiceHost(service, new Uri(baseAddress + service.Name));
-            host.AddServiceEndpoint(contract, binding, "");
+            host.AddServiceEndpoint(service.GetInterfaces()[0], binding, "");
             host.Open();
             Console.WriteLine(host.BaseAddresses[0]);
         }
