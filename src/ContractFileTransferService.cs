@@ -69,7 +69,7 @@ namespace PELTANIX.VUE.DeploymentManager.Service.Contracts
         /// transfer.
         /// </summary>
         [MessageBodyMember(Order = 1)]
-        public System.IO.Stream FileByteStream;
+        public Stream FileByteStream;
 
         /// <summary>
         /// Closes the stream once and clears it, so a second Dispose is a no-op rather than closing
